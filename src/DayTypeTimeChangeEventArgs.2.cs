@@ -1,0 +1,9 @@
+using System;
+
+namespace TimeChannelViewer
+{
+	/// <summary>
+	/// EventHandler to the DayTypeTimeChange event.
+	/// </summary>
+	public delegate void DayTypeTimeChangeEventHandler(object sender, DayTypeTimeChangeEventArgs e);
+}

@@ -1,0 +1,110 @@
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+
+namespace TimeChannelViewer
+{
+	/// <summary>
+	/// Button drawn with a custom frame and a centred icon in place of text.
+	/// </summary>
+	public class NavigationButtonControl : Button
+	{
+
+		public NavigationButtonControl()
+		{
+			this.SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.DoubleBuffer, true);
+		}
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+
+			Rectangle ClientRect;
+			Rectangle tmpRect;
+			ClientRect = ClientRectangle;
+			tmpRect = ClientRect;
+			tmpRect.Location = new Point(5, (ClientRect.Height - (int)(ClientRect.Height * 0.6)) / 2);
+			tmpRect.Size = new Size((int)(ClientRect.Height * 0.6), (int)(ClientRect.Height * 0.6));
+
+			Point[] FirstPoint = {
+				new Point(ClientRect.X, ClientRect.Y),
+				new Point(ClientRect.X, ClientRect.Y + ClientRect.Height),
+				new Point(ClientRect.X, ClientRect.Y),
+				new Point(ClientRect.X + ClientRect.Width, ClientRect.Y)
+			};
+			Point[] SecondPoint = {
+				new Point(ClientRect.X, ClientRect.Y + ClientRect.Height - 1),
+				new Point(ClientRect.X + ClientRect.Width - 1, ClientRect.Y + ClientRect.Height - 1),
+				new Point(ClientRect.X + ClientRect.Width - 1, ClientRect.Y),
+				new Point(ClientRect.X + ClientRect.Width - 1, ClientRect.Y + ClientRect.Height - 1)
+			};
+
+			// Uses Parent.BackColor, so the control needs a parent by the time it is painted.
+			e.Graphics.FillRectangle(new SolidBrush(this.Parent.BackColor), ClientRect);
+
+			// Flat style uses FrameColor on both edge sets. Otherwise the top and left edges are
+			// light and the bottom and right edges dark, giving a raised look.
+			if (this.FlatStyle == FlatStyle.Flat)
+			{
+				e.Graphics.DrawLines(new Pen(IFrameColor), FirstPoint);
+				e.Graphics.DrawLines(new Pen(IFrameColor), SecondPoint);
+			}
+			else
+			{
+				//draw the shadows
+				e.Graphics.DrawLines(new Pen(SystemColors.ControlLightLight), FirstPoint);
+				//draw the shadows
+				e.Graphics.DrawLines(new Pen(SystemColors.ActiveBorder), SecondPoint);
+			}
+
+			if (!(IIcon == null))
+			{
+				// The icon is centred using the control size, e.g. a 16 px icon in a 40 px button
+				// is drawn at x = 12.
+				e.Graphics.DrawIcon(IIcon, (this.Width - IIcon.Width) / 2, (this.Height - IIcon.Height) / 2);
+			}
+
+			//Draw the focus rectangle
+			if (this.Focused)
+			{
+				ClientRect.Inflate(-2, -2);
+				ControlPaint.DrawFocusRectangle(e.Graphics, ClientRect);
+			}
+
+		}
+
+		public Icon Icon
+		{
+
+			get
+			{
+				return IIcon;
+			}
+
+			set
+			{
+				IIcon = value;
+			}
+
+		}
+
+		public Color FrameColor
+		{
+
+			get
+			{
+				return IFrameColor;
+			}
+
+			set
+			{
+				IFrameColor = value;
+			}
+
+		}
+
+		private Icon IIcon;
+
+		private Color IFrameColor = Common.DefaultFrameColor;
+	}
+
+}

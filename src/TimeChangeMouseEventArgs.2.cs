@@ -1,0 +1,9 @@
+using System;
+
+namespace TimeChannelViewer
+{
+	/// <summary>
+	/// EventHandler to the TimeChangeMouse event.
+	/// </summary>
+	public delegate void TimeChangeMouseEventHandler(object sender, TimeChangeMouseEventArgs e);
+}

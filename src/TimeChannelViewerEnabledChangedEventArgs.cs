@@ -1,0 +1,9 @@
+using System;
+
+namespace TimeChannelViewer
+{
+	/// <summary>
+	/// EventHandler to the TimeChannelViewerEnabledChanged event.
+	/// </summary>
+	public delegate void TimeChannelViewerEnabledChangedEventHandler(object sender, TimeChannelViewerEnabledChangedEventArgs e);
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace TimeChannelViewer
+{
+	/// <summary>
+	/// EventHandler to the TimeChannelViewerTabControlSelectedIndexChanged event.
+	/// </summary>
+	public delegate void TimeChannelViewerTabControlSelectedIndexChangedEventHandler(object sender, TimeChannelViewerTabControlSelectedIndexChangedEventArgs e);
+}
