@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Globalization;
 using System.Resources;
 using System.Drawing;
-using DayCalendarViewer;
 using CalendarViewer;
 
 namespace TimeChannelViewer
@@ -14,6 +13,7 @@ namespace TimeChannelViewer
 	{
 		public static Color DefaultFrameColor = SystemColors.ActiveBorder;
 		public static Color DefaultDayTypeFrameDisabledColor = SystemColors.Control;
+		public const int WM_THEMECHANGED = 0x031A;
 		
 		public enum TimeChangeType
 		{

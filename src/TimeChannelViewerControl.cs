@@ -8,12 +8,6 @@ using System.Windows.Forms;
 
 namespace TimeChannelViewer
 {
-	public delegate void TimeChannelViewerEnabledChangeEventHandler(object sender, TimeChannelViewerEnabledChangeEventArgs e);
-	public delegate void TimeChannelViewerEnabledChangedEventHandler(object sender, TimeChannelViewerEnabledChangedEventArgs e);
-	public delegate void TimeChannelViewerModeChangeEventHandler(object sender, TimeChannelViewerModeChangeEventArgs e);
-	public delegate void TimeChannelViewerScheduleChangeEventHandler(object sender, TimeChannelViewerScheduleChangeEventArgs e);
-	public delegate void TimeChannelViewerTabControlSelectedIndexChangedEventHandler(object sender, TimeChannelViewerTabControlSelectedIndexChangedEventArgs e);
-
 	/// <summary>
 	/// The TimeChannelViewerControl allowes the user to edit a TimeChannelViewer.
 	/// Use the TimeSchedules property to set or retrieve time schedule information.
