@@ -740,12 +740,12 @@ namespace TimeChannelViewer
             {
                 if (ITimePeriods[x] != tpc && ITimePeriods[x].Visible)
                 {
-                    if ((tpc.Left + delta < ITimePeriods[x].Right) && (tpc.Left - delta > ITimePeriods[x].Right))
+                    if ((tpc.Left + delta < ITimePeriods[x].Right) && (tpc.Left >= ITimePeriods[x].Right))
                     {
                         delta = ITimePeriods[x].Right - tpc.Left;
                         e.X = delta;
                     }
-                    else if (tpc.Left + delta <= ITimePeriods[x].Left && tpc.Left - delta >= ITimePeriods[x].Right)
+                    else if (tpc.Left + delta <= ITimePeriods[x].Left && tpc.Left >= ITimePeriods[x].Right)
                     {
                         return false;
                     }
