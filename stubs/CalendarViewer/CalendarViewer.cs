@@ -17,6 +17,7 @@ namespace CalendarViewer
 
 		public CalendarViewerControl()
 		{
+			ICalendar.Font = new Font("Microsoft Sans Serif", 8);
 			ICalendar.Location = new Point(10, 10);
 			Controls.Add(ICalendar);
 			ITime.Location = new Point(10, ICalendar.Bottom + 10);
