@@ -20,15 +20,6 @@ namespace TimeChannelViewer.Tests
 			return null;
 		}
 
-		static TimePeriodControl Put(DayTypeControl plan, int slot, string start, string end)
-		{
-			TimePeriodControl tp = plan.TimePeriods[slot];
-			tp.Start = start;
-			tp.End = end;
-			tp.State = 1;
-			return tp;
-		}
-
 		static void Click(Control c)
 		{
 			Ui.Call(c, "OnClick", EventArgs.Empty);
@@ -154,7 +145,7 @@ namespace TimeChannelViewer.Tests
 
 				// A drag towards a period ends at its start.
 				DayTypeControl sun = s.DayTypes[6];
-				Put(sun, 0, "06:00", "08:00");
+				Ui.Put(sun, 0, "06:00", "08:00");
 				Ui.Mouse(sun, "Down", 216, 20);
 				Ui.Mouse(sun, "Move", 219, 20);
 				Ui.Mouse(sun, "Move", 360, 20);
@@ -164,7 +155,7 @@ namespace TimeChannelViewer.Tests
 				// A full plan says so and takes nothing.
 				DayTypeControl holiday = s.DayTypes[7];
 				holiday.MaxNoOfTimePeriods = 1;
-				Put(holiday, 0, "06:00", "08:00");
+				Ui.Put(holiday, 0, "06:00", "08:00");
 				var texts = Ui.Answer(DialogResult.OK, delegate
 				{
 					Ui.Mouse(holiday, "Down", 480, 20);
@@ -184,8 +175,8 @@ namespace TimeChannelViewer.Tests
 			{
 				TimeScheduleControl s = Ui.Tab(f, 2);
 				DayTypeControl plan = s.DayTypes[0];
-				TimePeriodControl tp = Put(plan, 0, "08:00", "10:00");
-				TimePeriodControl next = Put(plan, 1, "12:00", "14:00");
+				TimePeriodControl tp = Ui.Put(plan, 0, "08:00", "10:00");
+				TimePeriodControl next = Ui.Put(plan, 1, "12:00", "14:00");
 
 				Ui.Mouse(tp, "Down", 24, 5);
 				Ui.Mouse(tp, "Move", 49, 5);
@@ -221,7 +212,7 @@ namespace TimeChannelViewer.Tests
 			using (TestForm f = Ui.Demo())
 			{
 				TimeScheduleControl s = Ui.Tab(f, 2);
-				TimePeriodControl tp = Put(s.DayTypes[1], 0, "08:00", "10:00");
+				TimePeriodControl tp = Ui.Put(s.DayTypes[1], 0, "08:00", "10:00");
 				Ui.Mouse(tp, "Down", 24, 5);
 				Ui.Mouse(tp, "Up", 24, 5);
 				Assert.True(tp.Selected);
@@ -266,9 +257,8 @@ namespace TimeChannelViewer.Tests
 				Assert.Equal(1, a.State);
 
 				// With periods selected, Enter moves them.
-				Ui.Mouse(a, "Down", 5, 5);
-				Ui.Mouse(a, "Up", 5, 5);
-				Ui.Holding("ctrl", delegate { Ui.Mouse(b, "Down", 5, 5); Ui.Mouse(b, "Up", 5, 5); });
+				Ui.Select(a);
+				Ui.Holding("ctrl", delegate { Ui.Select(b); });
 				Assert.True(a.Selected && b.Selected);
 				start.Text = "07:00";
 				Enter(end, "08:00");
@@ -276,10 +266,9 @@ namespace TimeChannelViewer.Tests
 				Assert.Equal("08:00", b.End);
 
 				// All or none: one plan that would overlap refuses the move for both.
-				Put(p4, 1, "10:00", "12:00");
-				Ui.Mouse(a, "Down", 5, 5);
-				Ui.Mouse(a, "Up", 5, 5);
-				Ui.Holding("ctrl", delegate { Ui.Mouse(b, "Down", 5, 5); Ui.Mouse(b, "Up", 5, 5); });
+				Ui.Put(p4, 1, "10:00", "12:00");
+				Ui.Select(a);
+				Ui.Holding("ctrl", delegate { Ui.Select(b); });
 				start.Text = "09:00";
 				var texts = Ui.Answer(DialogResult.OK, delegate { Enter(end, "11:00"); });
 				Assert.Contains(Common.GetString(306), texts);
@@ -287,8 +276,7 @@ namespace TimeChannelViewer.Tests
 				Assert.Equal("07:00", b.Start);
 
 				// A start after the end is mended from the box just typed.
-				Ui.Mouse(a, "Down", 5, 5);
-				Ui.Mouse(a, "Up", 5, 5);
+				Ui.Select(a);
 				end.Text = "08:00";
 				Enter(start, "09:00");
 				Assert.Equal("09:00", a.Start);
@@ -316,9 +304,8 @@ namespace TimeChannelViewer.Tests
 				TimeScheduleControl s = Ui.Tab(f, 2);
 				DayTypeControl plan = s.DayTypes[5];
 				StateCheckBoxControl[] states = Ui.Get<StateCheckBoxControl[]>(s, "IStates");
-				TimePeriodControl tp = Put(plan, 0, "08:00", "10:00");
-				Ui.Mouse(tp, "Down", 5, 5);
-				Ui.Mouse(tp, "Up", 5, 5);
+				TimePeriodControl tp = Ui.Put(plan, 0, "08:00", "10:00");
+				Ui.Select(tp);
 
 				Click(states[2]);
 				Assert.Equal(2, tp.State);
@@ -332,20 +319,18 @@ namespace TimeChannelViewer.Tests
 				Assert.False(tp.Visible);
 				Assert.Equal(0, tp.State);
 
-				tp = Put(plan, 1, "12:00", "13:00");
-				Ui.Mouse(tp, "Down", 5, 5);
-				Ui.Mouse(tp, "Up", 5, 5);
+				tp = Ui.Put(plan, 1, "12:00", "13:00");
+				Ui.Select(tp);
 				texts = Ui.Answer(DialogResult.Yes, delegate { Ui.Call(tp, "OnKeyUp", new KeyEventArgs(Keys.Delete)); });
 				Assert.Contains(Common.GetString(301), texts);
 				Assert.False(tp.Visible);
 
-				tp = Put(plan, 2, "14:00", "15:00");
-				Ui.Mouse(tp, "Down", 5, 5);
-				Ui.Mouse(tp, "Up", 5, 5);
+				tp = Ui.Put(plan, 2, "14:00", "15:00");
+				Ui.Select(tp);
 				Ui.Answer(DialogResult.Yes, delegate { Ui.Get<MenuItem>(s, "IMenuDelete").PerformClick(); });
 				Assert.False(tp.Visible);
 
-				tp = Put(plan, 3, "16:00", "17:00");
+				tp = Ui.Put(plan, 3, "16:00", "17:00");
 				tp.State = 4;
 				Assert.Equal(1, tp.State);
 			}
@@ -384,21 +369,19 @@ namespace TimeChannelViewer.Tests
 
 				// A period of a grouped plan selects its twins in the group.
 				TimePeriodControl mon = p[0].TimePeriods[0];
-				Ui.Mouse(mon, "Down", 5, 5);
-				Ui.Mouse(mon, "Up", 5, 5);
+				Ui.Select(mon);
 				Assert.True(p[1].TimePeriods[0].Selected && p[3].TimePeriods[0].Selected);
 				Assert.False(p[2].TimePeriods[0].Selected);
 				Assert.Equal("", selected());
 
-				TimePeriodControl a = Put(p[5], 0, "01:00", "02:00");
-				TimePeriodControl b = Put(p[5], 1, "03:00", "04:00");
-				TimePeriodControl c = Put(p[5], 2, "05:00", "06:00");
-				Ui.Mouse(a, "Down", 5, 5);
-				Ui.Mouse(a, "Up", 5, 5);
+				TimePeriodControl a = Ui.Put(p[5], 0, "01:00", "02:00");
+				TimePeriodControl b = Ui.Put(p[5], 1, "03:00", "04:00");
+				TimePeriodControl c = Ui.Put(p[5], 2, "05:00", "06:00");
+				Ui.Select(a);
 				Assert.False(mon.Selected);
-				Ui.Holding("shift", delegate { Ui.Mouse(c, "Down", 5, 5); Ui.Mouse(c, "Up", 5, 5); });
+				Ui.Holding("shift", delegate { Ui.Select(c); });
 				Assert.True(a.Selected && b.Selected && c.Selected);
-				Ui.Holding("ctrl", delegate { Ui.Mouse(b, "Down", 5, 5); Ui.Mouse(b, "Up", 5, 5); });
+				Ui.Holding("ctrl", delegate { Ui.Select(b); });
 				Assert.True(a.Selected && !b.Selected && c.Selected);
 			}
 		}
@@ -444,9 +427,8 @@ namespace TimeChannelViewer.Tests
 				Assert.True(p[1].Enabled);
 
 				TimePeriodControl tp = p[5].TimePeriods[0];
-				Put(p[5], 0, "01:00", "02:00");
-				Ui.Mouse(tp, "Down", 5, 5);
-				Ui.Mouse(tp, "Up", 5, 5);
+				Ui.Put(p[5], 0, "01:00", "02:00");
+				Ui.Select(tp);
 				Ui.Get<MenuItem>(s, "IMenuNewTimePeriod").PerformClick();
 				Assert.False(tp.Selected);
 				Assert.Equal("", Ui.Get<TextBox>(s, "IStart").Text);

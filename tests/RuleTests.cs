@@ -25,21 +25,6 @@ namespace TimeChannelViewer.Tests
 			return f;
 		}
 
-		static TimePeriodControl Put(DayTypeControl plan, int slot, string start, string end, int state)
-		{
-			TimePeriodControl tp = plan.TimePeriods[slot];
-			tp.Start = start;
-			tp.End = end;
-			tp.State = state;
-			return tp;
-		}
-
-		static void Select(TimePeriodControl tp)
-		{
-			Ui.Mouse(tp, "Down", 5, 5);
-			Ui.Mouse(tp, "Up", 5, 5);
-		}
-
 		[Fact]
 		public void TimePeriodTime_ParsesCarriesClampsAndMarksTheDayEnds()
 		{
@@ -103,8 +88,8 @@ namespace TimeChannelViewer.Tests
 			using (Host(out s))
 			{
 				DayTypeControl plan = s.DayTypes[0];
-				TimePeriodControl a = Put(plan, 0, "08:00", "10:00", 1);
-				TimePeriodControl b = Put(plan, 1, "12:00", "14:00", 1);
+				TimePeriodControl a = Ui.Put(plan, 0, "08:00", "10:00");
+				TimePeriodControl b = Ui.Put(plan, 1, "12:00", "14:00");
 				Assert.False((bool)Ui.Call(plan, "NotInConflict", a, 408 - 24, 48));
 				Assert.False((bool)Ui.Call(plan, "NotInConflict", null, 300, 500));
 				Assert.True((bool)Ui.Call(plan, "NotInConflict", a, 360, 48));
@@ -163,11 +148,11 @@ namespace TimeChannelViewer.Tests
 			TimeScheduleControl s;
 			using (Host(out s))
 			{
-				TimePeriodControl a = Put(s.DayTypes[0], 0, "08:00", "10:00", 1);
-				TimePeriodControl b = Put(s.DayTypes[1], 0, "08:00", "10:00", 1);
-				Put(s.DayTypes[1], 1, "10:00", "12:00", 1);
-				Select(a);
-				Ui.Holding("ctrl", delegate { Select(b); });
+				TimePeriodControl a = Ui.Put(s.DayTypes[0], 0, "08:00", "10:00");
+				TimePeriodControl b = Ui.Put(s.DayTypes[1], 0, "08:00", "10:00");
+				Ui.Put(s.DayTypes[1], 1, "10:00", "12:00");
+				Ui.Select(a);
+				Ui.Holding("ctrl", delegate { Ui.Select(b); });
 				Assert.True(a.Selected && b.Selected);
 
 				Ui.Key(a, Keys.Right);
@@ -192,8 +177,8 @@ namespace TimeChannelViewer.Tests
 			using (Host(out s))
 			{
 				TimeChannelViewerControl v = (TimeChannelViewerControl)s.Parent.Parent.Parent;
-				TimePeriodControl tp = Put(s.DayTypes[0], 0, "08:00", "10:00", 1);
-				Select(tp);
+				TimePeriodControl tp = Ui.Put(s.DayTypes[0], 0, "08:00", "10:00");
+				Ui.Select(tp);
 				StateCheckBoxControl[] states = Ui.Get<StateCheckBoxControl[]>(s, "IStates");
 				v.ScheduleChange += delegate(object o, TimeChannelViewerScheduleChangeEventArgs e) { e.Cancel = true; };
 
@@ -225,10 +210,10 @@ namespace TimeChannelViewer.Tests
 			using (Host(out s))
 			{
 				StateCheckBoxControl[] states = Ui.Get<StateCheckBoxControl[]>(s, "IStates");
-				TimePeriodControl a = Put(s.DayTypes[4], 0, "08:00", "10:00", 1);
-				TimePeriodControl b = Put(s.DayTypes[5], 0, "09:00", "10:00", 1);
-				Select(a);
-				Ui.Holding("ctrl", delegate { Select(b); });
+				TimePeriodControl a = Ui.Put(s.DayTypes[4], 0, "08:00", "10:00");
+				TimePeriodControl b = Ui.Put(s.DayTypes[5], 0, "09:00", "10:00");
+				Ui.Select(a);
+				Ui.Holding("ctrl", delegate { Ui.Select(b); });
 				Assert.Equal("...", Ui.Get<TextBox>(s, "IStart").Text);
 				Assert.Equal(new TimePeriodTime("10:00").ToString("t", null), Ui.Get<TextBox>(s, "IEnd").Text);
 				Assert.True(states[1].Checked);
@@ -267,7 +252,7 @@ namespace TimeChannelViewer.Tests
 			v.Mode = 1;
 			Assert.Equal(2, box.SelectedIndex);
 			v.ShowManualModes = 1;
-			Assert.Equal(1, box.Items.Count);
+			Assert.Single(box.Items);
 		}
 
 		[Fact]

@@ -102,6 +102,23 @@ namespace TimeChannelViewer.Tests
 			Call(c, "OnMouse" + what, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
 		}
 
+		/// <summary>Presses and releases the mouse on a period, as a click does.</summary>
+		public static void Select(TimePeriodControl tp)
+		{
+			Mouse(tp, "Down", 5, 5);
+			Mouse(tp, "Up", 5, 5);
+		}
+
+		/// <summary>Gives a plan's period slot its times and state, as a host does.</summary>
+		public static TimePeriodControl Put(DayTypeControl plan, int slot, string start, string end, int state = 1)
+		{
+			TimePeriodControl tp = plan.TimePeriods[slot];
+			tp.Start = start;
+			tp.End = end;
+			tp.State = state;
+			return tp;
+		}
+
 		public static bool Key(Control c, Keys keys)
 		{
 			Message m = Message.Create(c.Handle, 0x100, IntPtr.Zero, IntPtr.Zero);
