@@ -20,17 +20,6 @@ namespace TimeChannelViewer.Tests
 			return null;
 		}
 
-		static void Click(Control c)
-		{
-			Ui.Call(c, "OnClick", EventArgs.Empty);
-		}
-
-		static void Enter(TextBox box, string text)
-		{
-			box.Text = text;
-			Ui.Call(box, "OnKeyPress", new KeyPressEventArgs('\r'));
-		}
-
 		[Fact]
 		public void Start_OpensTheBoxesClockAndTabs()
 		{
@@ -249,7 +238,7 @@ namespace TimeChannelViewer.Tests
 				Ui.Holding("ctrl", delegate { p4.ClickHandler(p4, EventArgs.Empty); });
 				Assert.True(p3.Selected && p4.Selected);
 				start.Text = "06:00";
-				Enter(end, "07:00");
+				Ui.Enter(end, "07:00");
 				TimePeriodControl a = Visible(p3, "06:00", "07:00");
 				TimePeriodControl b = Visible(p4, "06:00", "07:00");
 				Assert.NotNull(a);
@@ -261,7 +250,7 @@ namespace TimeChannelViewer.Tests
 				Ui.Holding("ctrl", delegate { Ui.Select(b); });
 				Assert.True(a.Selected && b.Selected);
 				start.Text = "07:00";
-				Enter(end, "08:00");
+				Ui.Enter(end, "08:00");
 				Assert.Equal("07:00", a.Start);
 				Assert.Equal("08:00", b.End);
 
@@ -270,7 +259,7 @@ namespace TimeChannelViewer.Tests
 				Ui.Select(a);
 				Ui.Holding("ctrl", delegate { Ui.Select(b); });
 				start.Text = "09:00";
-				var texts = Ui.Answer(DialogResult.OK, delegate { Enter(end, "11:00"); });
+				var texts = Ui.Answer(DialogResult.OK, delegate { Ui.Enter(end, "11:00"); });
 				Assert.Contains(Common.GetString(306), texts);
 				Assert.Equal("07:00", a.Start);
 				Assert.Equal("07:00", b.Start);
@@ -278,15 +267,15 @@ namespace TimeChannelViewer.Tests
 				// A start after the end is mended from the box just typed.
 				Ui.Select(a);
 				end.Text = "08:00";
-				Enter(start, "09:00");
+				Ui.Enter(start, "09:00");
 				Assert.Equal("09:00", a.Start);
 				Assert.Equal("10:00", a.End);
 				start.Text = "09:00";
-				Enter(end, "08:00");
+				Ui.Enter(end, "08:00");
 				Assert.Equal("07:00", a.Start);
 				Assert.Equal("08:00", a.End);
 
-				texts = Ui.Answer(DialogResult.OK, delegate { Enter(start, "25:99"); });
+				texts = Ui.Answer(DialogResult.OK, delegate { Ui.Enter(start, "25:99"); });
 				Assert.Contains(Common.GetString(303), texts);
 				Assert.Equal("07:00", a.Start);
 
@@ -307,15 +296,15 @@ namespace TimeChannelViewer.Tests
 				TimePeriodControl tp = Ui.Put(plan, 0, "08:00", "10:00");
 				Ui.Select(tp);
 
-				Click(states[2]);
+				Ui.Click(states[2]);
 				Assert.Equal(2, tp.State);
 				Assert.Equal(s.StateColor[2], tp.BackColor);
 				Assert.True(states[2].Checked);
 
-				var texts = Ui.Answer(DialogResult.No, delegate { Click(states[0]); });
+				var texts = Ui.Answer(DialogResult.No, delegate { Ui.Click(states[0]); });
 				Assert.Contains(Common.GetString(301), texts);
 				Assert.True(tp.Visible);
-				Ui.Answer(DialogResult.Yes, delegate { Click(states[0]); });
+				Ui.Answer(DialogResult.Yes, delegate { Ui.Click(states[0]); });
 				Assert.False(tp.Visible);
 				Assert.Equal(0, tp.State);
 
@@ -419,7 +408,7 @@ namespace TimeChannelViewer.Tests
 				Assert.Equal(new ArrayList { 0, 1, 2, 3, 4 }, told);
 
 				Ui.Get<TextBox>(s, "IStart").Text = "15:00";
-				texts = Ui.Answer(DialogResult.OK, delegate { Enter(Ui.Get<TextBox>(s, "IEnd"), "16:00"); });
+				texts = Ui.Answer(DialogResult.OK, delegate { Ui.Enter(Ui.Get<TextBox>(s, "IEnd"), "16:00"); });
 				Assert.Contains(Common.GetString(305), texts);
 				Assert.Null(Visible(p[1], "15:00", "16:00"));
 

@@ -184,12 +184,11 @@ namespace TimeChannelViewer.Tests
 
 				Ui.Key(tp, Keys.Right);
 				Assert.Equal("08:00", tp.Start);
-				Ui.Answer(DialogResult.Yes, delegate { Ui.Call(states[0], "OnClick", EventArgs.Empty); });
+				Ui.Answer(DialogResult.Yes, delegate { Ui.Click(states[0]); });
 				Assert.True(tp.Visible);
 				Ui.Get<TextBox>(s, "IStart").Text = "11:00";
 				TextBox end = Ui.Get<TextBox>(s, "IEnd");
-				end.Text = "12:00";
-				Ui.Call(end, "OnKeyPress", new KeyPressEventArgs('\r'));
+				Ui.Enter(end, "12:00");
 				Assert.Equal("08:00", tp.Start);
 
 				DayTypeControl plan = s.DayTypes[3];
@@ -221,8 +220,7 @@ namespace TimeChannelViewer.Tests
 				// Typing over the dots moves both to one time.
 				TextBox end = Ui.Get<TextBox>(s, "IEnd");
 				Ui.Get<TextBox>(s, "IStart").Text = "06:00";
-				end.Text = "07:00";
-				Ui.Call(end, "OnKeyPress", new KeyPressEventArgs('\r'));
+				Ui.Enter(end, "07:00");
 				Assert.Equal("06:00", a.Start);
 				Assert.Equal("06:00", b.Start);
 			}

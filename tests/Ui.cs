@@ -119,6 +119,18 @@ namespace TimeChannelViewer.Tests
 			return tp;
 		}
 
+		public static void Click(Control c)
+		{
+			Call(c, "OnClick", EventArgs.Empty);
+		}
+
+		/// <summary>Types the text into the box and presses Enter.</summary>
+		public static void Enter(TextBox box, string text)
+		{
+			box.Text = text;
+			Call(box, "OnKeyPress", new KeyPressEventArgs('\r'));
+		}
+
 		public static bool Key(Control c, Keys keys)
 		{
 			Message m = Message.Create(c.Handle, 0x100, IntPtr.Zero, IntPtr.Zero);
