@@ -181,8 +181,8 @@ namespace TimeChannelViewer
 		{
 			double H = Color.GetHue() / 360.0;
 			double S = Color.GetSaturation();
-			// The measured saturation is overwritten, and 0.001 is used rather than 0 because
-			// HSLtoRGB turns a saturation of exactly 0 into white.
+			// The measured saturation is overwritten with almost none, so the colour keeps only its
+			// lightness.
 			S = 0.001;
 			double L = Color.GetBrightness();
 			return HSLtoRGB(H, S, L);
@@ -214,9 +214,9 @@ namespace TimeChannelViewer
 			}
 			else if (S == 0)
 			{
-				R = 255;
-				G = 255;
-				B = 255;
+				R = (Int32)(L * 255.0);
+				G = R;
+				B = R;
 			}
 			else 
 			{

@@ -28,16 +28,19 @@ namespace TimeChannelViewer
 			tmpRectangle.Location = new Point(5, (ClientRect.Height - (int)(ClientRect.Height * 0.6)) / 2);
 			tmpRectangle.Size = new Size((int)(ClientRect.Height * 0.6), (int)(ClientRect.Height * 0.6));
 
-			e.Graphics.FillRectangle(new SolidBrush(this.BackColor), ClientRect);
+			using (SolidBrush b = new SolidBrush(this.BackColor)) e.Graphics.FillRectangle(b, ClientRect);
 			// The frame is drawn after the background fill, so it stays visible on top of it.
-			e.Graphics.DrawRectangle(new Pen(IFrameColor, 2), ClientRect);
+			using (Pen p = new Pen(IFrameColor, 2)) e.Graphics.DrawRectangle(p, ClientRect);
 
-			e.Graphics.FillRectangle(new SolidBrush(IStateBoxColor), tmpRectangle);
+			using (SolidBrush b = new SolidBrush(IStateBoxColor)) e.Graphics.FillRectangle(b, tmpRectangle);
 
-			StringFormat sf = new StringFormat(StringFormatFlags.LineLimit);
-			float sfh = e.Graphics.MeasureString(this.Text, this.Font, this.Width, sf).Height;
-			// The text starts 2 px right of the swatch and is centred using its measured height.
-			e.Graphics.DrawString(this.Text, this.Font, new SolidBrush(this.ForeColor), tmpRectangle.X + tmpRectangle.Width + 2, (ClientRect.Height - sfh) / 2, sf);
+			using (StringFormat sf = new StringFormat(StringFormatFlags.LineLimit))
+			using (SolidBrush b = new SolidBrush(this.ForeColor))
+			{
+				float sfh = e.Graphics.MeasureString(this.Text, this.Font, this.Width, sf).Height;
+				// The text starts 2 px right of the swatch and is centred using its measured height.
+				e.Graphics.DrawString(this.Text, this.Font, b, tmpRectangle.X + tmpRectangle.Width + 2, (ClientRect.Height - sfh) / 2, sf);
+			}
 
 		}
 
@@ -52,6 +55,7 @@ namespace TimeChannelViewer
 			set
 			{
 				IStateBoxColor = value;
+				Invalidate();
 			}
 
 		}
@@ -67,6 +71,7 @@ namespace TimeChannelViewer
 			set
 			{
 				IFrameColor = value;
+				Invalidate();
 			}
 
 		}

@@ -119,15 +119,15 @@ namespace TimeChannelViewer
             // Background fill
             if (Enabled)
             {
-                e.Graphics.FillRectangle(new SolidBrush(ITimeBarColor), backgroundrect);
+                using (SolidBrush b = new SolidBrush(ITimeBarColor)) e.Graphics.FillRectangle(b, backgroundrect);
             }
             else
             {
-                e.Graphics.FillRectangle(new SolidBrush(Common.GetGrayedOutColor(ITimeBarColor)), backgroundrect);
+                using (SolidBrush b = new SolidBrush(Common.GetGrayedOutColor(ITimeBarColor))) e.Graphics.FillRectangle(b, backgroundrect);
             }
 
             // Day boundary + middle separator
-            e.Graphics.DrawRectangle(new Pen(SelectedColor, 1), backgroundrect);
+            using (Pen p = new Pen(SelectedColor, 1)) e.Graphics.DrawRectangle(p, backgroundrect);
 
             // Draws the arrow before the DayTypeTimePeriods
             if(IShowArrow)
@@ -139,18 +139,21 @@ namespace TimeChannelViewer
             // Heading - if need will put some content into the heading
             if (IHeading.Text.Length > 0)
             {
-                StringFormat drawFormat = new StringFormat(StringFormatFlags.LineLimit);
+                using (StringFormat drawFormat = new StringFormat(StringFormatFlags.LineLimit))
+                using (Pen p = new Pen(IFrameColor))
+                using (SolidBrush b = new SolidBrush(ForeColor))
+                {
+                    // Heading - left of title
+                    e.Graphics.DrawLine(p, 0, HeadingTopPadSize, 110, HeadingTopPadSize);
 
-                // Heading - left of title
-                e.Graphics.DrawLine(new Pen(new SolidBrush(IFrameColor)), 0, HeadingTopPadSize, 110, HeadingTopPadSize);
+                    // Headnig - general
+                    e.Graphics.DrawString(IHeading.Text, this.Font, b,
+                     117, RulerHeight - 3, drawFormat);
 
-                // Headnig - general
-                e.Graphics.DrawString(IHeading.Text, this.Font, new SolidBrush(ForeColor),
-                 117, RulerHeight - 3, drawFormat);
-
-                // Heading right from title
-                float X = 120 + e.Graphics.MeasureString(IHeading.Text, this.Font).Width + 2; 
-                        e.Graphics.DrawLine(new Pen(new SolidBrush(IFrameColor)), X, HeadingTopPadSize, GridEndPos, HeadingTopPadSize);
+                    // Heading right from title
+                    float X = 120 + e.Graphics.MeasureString(IHeading.Text, this.Font).Width + 2; 
+                    e.Graphics.DrawLine(p, X, HeadingTopPadSize, GridEndPos, HeadingTopPadSize);
+                }
             }
         }
 
@@ -226,22 +229,22 @@ namespace TimeChannelViewer
             switch (keyData)
             {
                 case Keys.Space | Keys.Shift | Keys.Back:
-                    SelectNext(this, new EventArgs());
+                    SelectNext?.Invoke(this, new EventArgs());
                     break;
                 case Keys.Space | Keys.Shift | Keys.Up:
-                    SelectPrevious(this, new EventArgs());
+                    SelectPrevious?.Invoke(this, new EventArgs());
                     break;
                 case Keys.Space | Keys.Control | Keys.Back:
-                    SelectNext(this, new EventArgs());
+                    SelectNext?.Invoke(this, new EventArgs());
                     return base.ProcessCmdKey(ref msg, keyData);
                 case Keys.Space | Keys.Control | Keys.Up:
-                    SelectPrevious(this, new EventArgs());
+                    SelectPrevious?.Invoke(this, new EventArgs());
                     return base.ProcessCmdKey(ref msg, keyData);
                 case Keys.Down:
-                    SelectNext(this, new EventArgs());
+                    SelectNext?.Invoke(this, new EventArgs());
                     return true;
                 case Keys.Up:
-                    SelectPrevious(this, new EventArgs());
+                    SelectPrevious?.Invoke(this, new EventArgs());
                     return true;
                 default:
                     return base.ProcessCmdKey(ref msg, keyData);
@@ -839,7 +842,7 @@ namespace TimeChannelViewer
             {
                 ITitle.Refresh();
                 // Repaints the bar background to wipe stale drawing left behind by moved periods.
-                CreateGraphics().FillRectangle(new SolidBrush(ITimeBarColor), r);
+                using (Graphics g = CreateGraphics()) using (SolidBrush b = new SolidBrush(ITimeBarColor)) g.FillRectangle(b, r);
             }
             return true;
         }
@@ -871,7 +874,7 @@ namespace TimeChannelViewer
             if(!TestMode)
             {
                 ITitle.Refresh();
-                CreateGraphics().FillRectangle(new SolidBrush(ITimeBarColor), r);
+                using (Graphics g = CreateGraphics()) using (SolidBrush b = new SolidBrush(ITimeBarColor)) g.FillRectangle(b, r);
             }
             return true;
         }

@@ -55,8 +55,8 @@ namespace TimeChannelViewer
 			// clipped on the right and bottom sides.
 			Rectangle r = this.ClientRectangle;
 			
-			e.Graphics.FillRectangle(new SolidBrush(this.BackColor), r);
-			e.Graphics.DrawRectangle(new Pen(IFrameColor, 2), r);
+			using (SolidBrush b = new SolidBrush(this.BackColor)) e.Graphics.FillRectangle(b, r);
+			using (Pen p = new Pen(IFrameColor, 2)) e.Graphics.DrawRectangle(p, r);
 
 			// Icon has a setter only; when no icon is set, just the frame and fill are drawn.
 			if (IIcon != null)

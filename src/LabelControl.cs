@@ -49,7 +49,8 @@ namespace TimeChannelViewer {
 				break;
 			}
 
-			e.Graphics.DrawString(S,Font,new SolidBrush(ForeColor),x,5,StringFormat);
+			using (SolidBrush b = new SolidBrush(ForeColor)) e.Graphics.DrawString(S,Font,b,x,5,StringFormat);
+			StringFormat.Dispose();
 
 			// ѕоказываем активность контрола
 			if (Focused) {

@@ -39,21 +39,24 @@ namespace TimeChannelViewer
 			};
 
 			// Uses Parent.BackColor, so the control needs a parent by the time it is painted.
-			e.Graphics.FillRectangle(new SolidBrush(this.Parent.BackColor), ClientRect);
+			using (SolidBrush b = new SolidBrush(this.Parent.BackColor)) e.Graphics.FillRectangle(b, ClientRect);
 
 			// Flat style uses FrameColor on both edge sets. Otherwise the top and left edges are
 			// light and the bottom and right edges dark, giving a raised look.
 			if (this.FlatStyle == FlatStyle.Flat)
 			{
-				e.Graphics.DrawLines(new Pen(IFrameColor), FirstPoint);
-				e.Graphics.DrawLines(new Pen(IFrameColor), SecondPoint);
+				using (Pen p = new Pen(IFrameColor))
+				{
+					e.Graphics.DrawLines(p, FirstPoint);
+					e.Graphics.DrawLines(p, SecondPoint);
+				}
 			}
 			else
 			{
 				//draw the shadows
-				e.Graphics.DrawLines(new Pen(SystemColors.ControlLightLight), FirstPoint);
+				using (Pen p = new Pen(SystemColors.ControlLightLight)) e.Graphics.DrawLines(p, FirstPoint);
 				//draw the shadows
-				e.Graphics.DrawLines(new Pen(SystemColors.ActiveBorder), SecondPoint);
+				using (Pen p = new Pen(SystemColors.ActiveBorder)) e.Graphics.DrawLines(p, SecondPoint);
 			}
 
 			if (!(IIcon == null))

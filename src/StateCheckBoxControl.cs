@@ -58,28 +58,31 @@ namespace TimeChannelViewer
 			// is skipped.
 			if (this.Parent != null)
 			{
-				e.Graphics.FillRectangle(new SolidBrush(this.Parent.BackColor), ClientRect);
+				using (SolidBrush b = new SolidBrush(this.Parent.BackColor)) e.Graphics.FillRectangle(b, ClientRect);
 			}
 
 			// Flat style uses FrameColor on all edges. Otherwise the light and dark edges swap
 			// with Checked to look pressed or raised.
 			if (this.FlatStyle == FlatStyle.Flat)
 			{
-				e.Graphics.DrawLines(new Pen(IFrameColor), FirstPoint);
-				e.Graphics.DrawLines(new Pen(IFrameColor), SecondPoint);
+				using (Pen p = new Pen(IFrameColor))
+				{
+					e.Graphics.DrawLines(p, FirstPoint);
+					e.Graphics.DrawLines(p, SecondPoint);
+				}
 			}
 			else if (this.Checked)
 			{
-				e.Graphics.DrawLines(new Pen(SystemColors.ActiveBorder), FirstPoint);
+				using (Pen p = new Pen(SystemColors.ActiveBorder)) e.Graphics.DrawLines(p, FirstPoint);
 				//draw the shadows
-				e.Graphics.DrawLines(new Pen(SystemColors.ControlLightLight), SecondPoint);
+				using (Pen p = new Pen(SystemColors.ControlLightLight)) e.Graphics.DrawLines(p, SecondPoint);
 			}
 			else
 			{
 				//draw the shadows
-				e.Graphics.DrawLines(new Pen(SystemColors.ControlLightLight), FirstPoint);
+				using (Pen p = new Pen(SystemColors.ControlLightLight)) e.Graphics.DrawLines(p, FirstPoint);
 				//draw the shadows
-				e.Graphics.DrawLines(new Pen(SystemColors.ActiveBorder), SecondPoint);
+				using (Pen p = new Pen(SystemColors.ActiveBorder)) e.Graphics.DrawLines(p, SecondPoint);
 			}
 			//Draw the focus rectangle
 			if (this.Focused)
@@ -88,12 +91,15 @@ namespace TimeChannelViewer
 				ClientRect.Inflate(-2, -2);
 				ControlPaint.DrawFocusRectangle(e.Graphics, ClientRect);
 			}
-			e.Graphics.FillRectangle(new SolidBrush(this.BackColor), tmpRect);
+			using (SolidBrush b = new SolidBrush(this.BackColor)) e.Graphics.FillRectangle(b, tmpRect);
 
-			StringFormat sf = new StringFormat(StringFormatFlags.LineLimit);
-			sf.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.Show;
-			// HotkeyPrefix.Show underlines the character after an ampersand in Text.
-			e.Graphics.DrawString(this.Text, this.Font, new SolidBrush(this.ForeColor), tmpRect.X + tmpRect.Width + 2, 5, sf);
+			using (StringFormat sf = new StringFormat(StringFormatFlags.LineLimit))
+			using (SolidBrush b = new SolidBrush(this.ForeColor))
+			{
+				sf.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.Show;
+				// HotkeyPrefix.Show underlines the character after an ampersand in Text.
+				e.Graphics.DrawString(this.Text, this.Font, b, tmpRect.X + tmpRect.Width + 2, 5, sf);
+			}
 
 		}
 

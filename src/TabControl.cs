@@ -129,7 +129,7 @@ namespace TimeChannelViewer
 			tabsRect.Inflate(borderWidth, borderWidth);
 			if (null != this.SelectedTab)
 				this.SelectedTab.BackColor = IBackColor;
-			e.Graphics.FillRectangle(new SolidBrush(IBackColor), tabsRect);
+			using (SolidBrush fill = new SolidBrush(IBackColor)) e.Graphics.FillRectangle(fill, tabsRect);
 			e.Graphics.DrawRectangle(pen, tabsRect);
 			pen.Dispose();
 			Rectangle theRect = new Rectangle(tabsRect.Left, pagesRect.Top, tabsRect.Width, pagesRect.Height);
@@ -150,7 +150,7 @@ namespace TimeChannelViewer
 					
 				b = new SolidBrush(IBackColor);
 				e.Graphics.FillPolygon(b, pts);
-				e.Graphics.DrawPolygon(new Pen(IFrameColor), pts);
+				using (Pen frame = new Pen(IFrameColor)) e.Graphics.DrawPolygon(frame, pts);
 				b.Dispose();
 
 				if (this.SelectedIndex == i)
@@ -183,6 +183,8 @@ namespace TimeChannelViewer
 				{
 					e.Graphics.DrawString(this.TabPages[i].Text, this.TabPages[i].Font, b, tabTextArea, sf);
 				}
+				b.Dispose();
+				sf.Dispose();
 			}
 
 			if (this.Focused)
@@ -200,7 +202,7 @@ namespace TimeChannelViewer
 		{
 			// Fills the background with the parent's color so the area around the tabs blends into
 			// the parent.
-			e.Graphics.FillRectangle(new SolidBrush(this.Parent.BackColor), e.ClipRectangle);
+			using (SolidBrush b = new SolidBrush(this.Parent.BackColor)) e.Graphics.FillRectangle(b, e.ClipRectangle);
 		}
 	}
 }

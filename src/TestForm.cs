@@ -239,6 +239,8 @@ namespace TimeChannelViewer
 			// Reset before the loop so that a month other than the current one ends up with no
 			// current day plan; the loop only sets it again when today falls in the shown month.
 			timeChannelViewerControl1.TimeSchedules[0].CurrentDayPlan=-1;
+			// The last month's periods are cleared before the loop sets this month's.
+			timeChannelViewerControl1.TimeSchedules[0].ClearTimePeriods();
 
 			for(int i=1; i<=DaysInMonth; i++)
 			{
@@ -248,9 +250,7 @@ namespace TimeChannelViewer
 				timeChannelViewerControl1.TimeSchedules[0].DayTypes[i-1].MaxNoOfTimePeriods=1;
 				timeChannelViewerControl1.TimeSchedules[0].DayTypes[i-1].Enabled=false;
 
-				// Only the month is compared, not the year, so the same day number is also marked
-				// as current in that month of any other year.
-				if(IDate.Month==DateTime.Now.Month)
+				if(IDate.Month==DateTime.Now.Month && IDate.Year==DateTime.Now.Year)
 				{
 					if(i==DateTime.Now.Day)
 					{
@@ -271,10 +271,6 @@ namespace TimeChannelViewer
 					timeChannelViewerControl1.TimeSchedules[0].DayTypes[i-1].TimePeriods[0].Start="06:00";
 					timeChannelViewerControl1.TimeSchedules[0].DayTypes[i-1].TimePeriods[0].End="19:00";
 					timeChannelViewerControl1.TimeSchedules[0].DayTypes[i-1].TimePeriods[0].State=2;
-					// This clears the whole schedule's time periods from inside the loop, after
-					// this day's period was set, so the result depends on the order in which days
-					// are processed.
-					timeChannelViewerControl1.TimeSchedules[0].ClearTimePeriods();
 				}
 			}
 		}

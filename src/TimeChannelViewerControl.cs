@@ -313,6 +313,12 @@ namespace TimeChannelViewer
 			// control instance makes one load and one unload call.
 			Common.UnloadLibs();
 			base.Dispose( disposing );
+			if (disposing)
+			{
+				IToolTip.Dispose();
+				ITitle.Font.Dispose();
+				IFont.Dispose();
+			}
 		}
 
 		protected override void OnResize(EventArgs e)
@@ -325,6 +331,7 @@ namespace TimeChannelViewer
 				ITimeSchedules[i].Height = TabControl.Height-25;
 				ITimeSchedules[i].Width = GroupBox_CurrentTime.Right - GroupBox_TimeChannel.Left;
 			}
+			base.OnResize(e);
 		}
 
 		protected override void OnLostFocus(EventArgs e)
@@ -850,8 +857,13 @@ namespace TimeChannelViewer
 				}
 
 			// This builds a new array of the same type with NoOfSchedules entries. Existing
-			// controls are kept up to the shorter length; extra ones are dropped when shrinking,
-			// and new slots stay null until the loop below fills them.
+			// controls are kept up to the shorter length; extra ones and their tab pages are
+			// disposed when shrinking, and new slots stay null until the loop below fills them.
+			for (i=NoOfSchedules; i<=ITimeSchedules.GetUpperBound(0); i++)
+			{
+				ITimeSchedules[i].TabPageRef.Dispose();
+				ITimeSchedules[i].Dispose();
+			}
 			Type lType = ITimeSchedules.GetType();
 			Object[] lOArray = {NoOfSchedules};
 			lTempSchedule = (TimeScheduleControl[])Activator.CreateInstance(lType,lOArray);
@@ -864,7 +876,8 @@ namespace TimeChannelViewer
 
 			for (i=0; i<=ITimeSchedules.GetUpperBound(0); i++)
 			{
-				TabControl.TabPages.Add(new TabPage(""));
+				// A kept schedule gets its own page back, with its title, tooltip and icon.
+				TabControl.TabPages.Add(ITimeSchedules[i] == null ? new TabPage("") : ITimeSchedules[i].TabPageRef);
 				// Event handlers are attached only to newly created controls, so a kept control is
 				// not subscribed twice.
 				if (ITimeSchedules[i] == null)
@@ -874,6 +887,12 @@ namespace TimeChannelViewer
 					ITimeSchedules[i].DayPlanEnabledChange += new TimeScheduleEnabledChangeEventHandler(TimeSchedule_DayType_EnabledChangeHandler);
 					ITimeSchedules[i].DayPlanEnabledChanged += new TimeScheduleEnabledChangedEventHandler(TimeSchedule_DayType_EnabledChangedHandler);
 					ITimeSchedules[i].ScheduleChange += new TimeScheduleChangeEventHandler(TimeSchedule_DayType_ChangeHandler);
+					ITimeSchedules[i].NoOfStates = INoOfStates;
+					ITimeSchedules[i].MaxNoOfTimePeriods = IMaxNoOfTimePeriods;
+					ITimeSchedules[i].GridStepSize = IGridStepSize;
+					ITimeSchedules[i].ShowDisableDayPlan = IShowDisableDayPlan;
+					ITimeSchedules[i].ShowGroupDayPlan = IShowGroupDayPlan;
+					ITimeSchedules[i].DayTypeFrameDisabledColor = IDayTypeFrameDisabledColor;
 				}
 				ITimeSchedules[i].FrameColor = IFrameColor;
 				ITimeSchedules[i].TabPageRef = TabControl.TabPages[i];
@@ -903,6 +922,8 @@ namespace TimeChannelViewer
 					TabControl.TabPages[i].ImageIndex = iIcon;
 					iIcon ++;
 				}
+				else
+					TabControl.TabPages[i].ImageIndex = -1;
 			}
 		}
 
@@ -932,10 +953,12 @@ namespace TimeChannelViewer
 
 		private void UpdateComboBoxManAutoIndex()
 		{
-			// The indexes set here assume the same full layout used when decoding: mode 1 at i+1
-			// and mode 2 at i+1+NoOfStates, e.g. NoOfStates 2 with mode 2 and state 1 gives index
-			// 4.
-			if (IMode == 0)
+			// The indexes follow the items that ShowManualModes shows: mode 1 at i+lManual and
+			// mode 2 at i+lThird, e.g. the full list with NoOfStates 2, mode 2 and state 1 gives
+			// index 4.
+			int lManual = IShowManualModes & 1;
+			int lThird = lManual + ((IShowManualModes & 2) == 2 ? INoOfStates : 0);
+			if ((IMode == 0) && (lManual == 1))
 				IManAutoMode.SelectedIndex = 0;
 			// If no matching item is found, such as a mode whose bit is off in ShowManualModes,
 			// the selected index is left as it was.
@@ -944,13 +967,13 @@ namespace TimeChannelViewer
 				if ((IMode == 1) && (IState == i) &&
  					((IShowManualModes & 2) == 2))
 				{
-					IManAutoMode.SelectedIndex = i+1;
+					IManAutoMode.SelectedIndex = i+lManual;
 					return;
 				}
 				else if ((IMode == 2) && (IState == i) &&
 					((IShowManualModes & 4) == 4))
 				{
-					IManAutoMode.SelectedIndex = i+1+INoOfStates;
+					IManAutoMode.SelectedIndex = i+lThird;
 					return;
 				}
 			}
@@ -996,20 +1019,23 @@ namespace TimeChannelViewer
 		{
 			int	lOldMode = IMode;
 			int	lOldState = IState;
-			// The list is laid out as [Auto][Manual x NoOfStates][third mode x NoOfStates]. With
-			// NoOfStates = 2, index 0 gives mode 0, indexes 1..2 give mode 1 with state 0..1, and
-			// indexes 3..4 give mode 2 with state 0..1.
-			if (IManAutoMode.SelectedIndex == 0)
+			int lManual = IShowManualModes & 1;
+			int lThird = lManual + ((IShowManualModes & 2) == 2 ? INoOfStates : 0);
+			// The list is laid out as [Auto][Manual x NoOfStates][third mode x NoOfStates], each
+			// part only where ShowManualModes shows it. With all three and NoOfStates = 2, index 0
+			// gives mode 0, indexes 1..2 give mode 1 with state 0..1, and indexes 3..4 give mode 2
+			// with state 0..1.
+			if (IManAutoMode.SelectedIndex < lManual)
 				IMode = 0;
-			else if (IManAutoMode.SelectedIndex < INoOfStates+1)
+			else if (IManAutoMode.SelectedIndex < lThird)
 			{
 				IMode = 1;
-				IState = IManAutoMode.SelectedIndex-1;
+				IState = IManAutoMode.SelectedIndex-lManual;
 			}
 			else
 			{
 				IMode = 2;
-				IState = IManAutoMode.SelectedIndex-(INoOfStates+1);
+				IState = IManAutoMode.SelectedIndex-lThird;
 			}
 			TimeChannelViewerModeChangeEventArgs	lModeChange = new TimeChannelViewerModeChangeEventArgs();
 			OnModeChange(lModeChange);

@@ -25,13 +25,16 @@ namespace TimeChannelViewer
 				// three lines are not drawn at all, and pieces beyond the third are ignored.
 				if(items.GetUpperBound(0)>=2)
 				{
-					StringFormat style=new StringFormat();
-					style.Alignment=StringAlignment.Center;
-					// The three lines are centred on x = 43 at y = 5, 20 and 37, so the layout
-					// assumes a label about 86 pixels wide.
-					e.Graphics.DrawString(items[0],this.Font,new SolidBrush(this.ForeColor),43,5,style);
-					e.Graphics.DrawString(items[1],this.Font,new SolidBrush(this.ForeColor),43,20,style);
-					e.Graphics.DrawString(items[2],this.Font,new SolidBrush(this.ForeColor), 43 ,37,style);
+					using(StringFormat style=new StringFormat())
+					using(SolidBrush b=new SolidBrush(this.ForeColor))
+					{
+						style.Alignment=StringAlignment.Center;
+						// The three lines are centred on x = 43 at y = 5, 20 and 37, so the layout
+						// assumes a label about 86 pixels wide.
+						e.Graphics.DrawString(items[0],this.Font,b,43,5,style);
+						e.Graphics.DrawString(items[1],this.Font,b,43,20,style);
+						e.Graphics.DrawString(items[2],this.Font,b, 43 ,37,style);
+					}
 				}
 
 		}

@@ -180,6 +180,7 @@ namespace TimeChannelViewer
 			{
 				e.Graphics.FillRectangle((LinearGradientBrush)BackBrush, ClientRect);
 			}
+			((Brush)BackBrush).Dispose();
 
 			Point[] LeftBorder = {
 				new Point(0, 0),
@@ -191,8 +192,11 @@ namespace TimeChannelViewer
 				new Point(ClientRect.Width - 1, ClientRect.Height)
 			};
 
-			e.Graphics.DrawLines(new Pen(FrameStyle, 1), LeftBorder);
-			e.Graphics.DrawLines(new Pen(FrameStyle, 1), RightBorder);
+			using (Pen p = new Pen(FrameStyle, 1))
+			{
+				e.Graphics.DrawLines(p, LeftBorder);
+				e.Graphics.DrawLines(p, RightBorder);
+			}
 
 			// The focus rectangle is drawn last, over the frame lines.
 			if (Focused == true)

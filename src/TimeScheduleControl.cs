@@ -1271,7 +1271,7 @@ namespace TimeChannelViewer {
                         if (i <= Defaults_DayTypeTitle.GetUpperBound(0)) {
                             IDayTypes[i].Title = Defaults_DayTypeTitle[i];
                         }
-                        IDayTypes[i].ShowArrow = ((i - 1) == DateTime.Now.Day);
+                        IDayTypes[i].ShowArrow = (i < 7 && (i + 1) % 7 == (int)DateTime.Now.DayOfWeek);
                         IDayTypes[i].Left = 5;
                         IDayTypes[i].TimePeriod_TimeChangeMouse += new TimeChangeMouseEventHandler(DayType_TimePeriod_TimeChangeMouseHandler);
                         IDayTypes[i].TimePeriod_TimeChangeKeyboard += new TimeChangeKeyboardEventHandler(DayType_TimePeriod_TimeChangeKeyboardHandler);
@@ -1324,10 +1324,13 @@ namespace TimeChannelViewer {
             if (IStates != null) {
                 for (int i = 0; i <= IStates.GetUpperBound(0); i++) {
                     Panel_Controls.Controls.Remove(IStates[i]);
+                    IStates[i].Dispose();
                 }
             }
 
             IStates = new StateCheckBoxControl[INoOfStates];
+            // A preferred state past the new buttons falls back to state 1.
+            if (IPreferedState >= INoOfStates) IPreferedState = 1;
 
             this.StateTitle = new StateTitle(IStates);
             this.StateColor = new StateColor(IStates);
@@ -1623,7 +1626,9 @@ namespace TimeChannelViewer {
                 for (int i = 0; i <= IStates.GetUpperBound(0); i++) {
                     IStates[i].Checked = false;
                 }
-                IStates[IPreferedState].Checked = true;
+                if (IPreferedState <= IStates.GetUpperBound(0)) {
+                    IStates[IPreferedState].Checked = true;
+                }
                 return;
             }
 
@@ -1644,7 +1649,9 @@ namespace TimeChannelViewer {
                 }
             }
 
-            IStates[state].Checked = true;
+            if (state <= IStates.GetUpperBound(0)) {
+                IStates[state].Checked = true;
+            }
         }
 
         /// <summary>

@@ -20,6 +20,16 @@ namespace TimeChannelViewer.Tests
 			return null;
 		}
 
+		/// <summary>The demo's rule: even days of even months 06:00 - 19:00, all others 10:00 - 21:00.</summary>
+		static void AssertDemoPeriods(TimeScheduleControl s, DateTime month)
+		{
+			for (int i = 1; i <= s.NoOfDayPlans; i++)
+			{
+				bool odd = i % 2 > 0 || month.Month % 2 > 0;
+				Assert.NotNull(Visible(s.DayTypes[i - 1], odd ? "10:00" : "06:00", odd ? "21:00" : "19:00"));
+			}
+		}
+
 		[Fact]
 		public void Start_OpensTheBoxesClockAndTabs()
 		{
@@ -61,6 +71,7 @@ namespace TimeChannelViewer.Tests
 					Assert.Equal(new DateTime(now.Year, now.Month, i + 1).ToString("yyyy-MM-dd"), s.DayTypes[i].Title);
 					Assert.Equal(i == now.Day - 1, s.DayTypes[i].ShowArrow);
 				}
+				AssertDemoPeriods(s, now);
 
 				Ui.Get<NavigationButtonControl>(s, "INext").PerformClick();
 				DateTime next = new DateTime(now.Year, now.Month, 1).AddMonths(1);
@@ -68,6 +79,7 @@ namespace TimeChannelViewer.Tests
 				Assert.Equal(next.ToString("yyyy-MM-dd"), s.DayTypes[0].Title);
 				for (int i = 0; i < s.NoOfDayPlans; i++)
 					Assert.False(s.DayTypes[i].ShowArrow);
+				AssertDemoPeriods(s, next);
 
 				Assert.True(Ui.Key(s, Keys.Prior));
 				Assert.Equal(now.ToString("yyyy-MM-01"), s.DayTypes[0].Title);
@@ -75,6 +87,12 @@ namespace TimeChannelViewer.Tests
 				Assert.Equal(now.AddMonths(-1).ToString("yyyy-MM-01"), s.DayTypes[0].Title);
 				Assert.True(Ui.Key(s, Keys.Next));
 				Assert.True(s.DayTypes[now.Day - 1].ShowArrow);
+
+				// The same month a year on has no today.
+				for (int i = 0; i < 12; i++)
+					Ui.Get<NavigationButtonControl>(s, "INext").PerformClick();
+				for (int i = 0; i < s.NoOfDayPlans; i++)
+					Assert.False(s.DayTypes[i].ShowArrow);
 			}
 		}
 
@@ -322,6 +340,17 @@ namespace TimeChannelViewer.Tests
 				tp = Ui.Put(plan, 3, "16:00", "17:00");
 				tp.State = 4;
 				Assert.Equal(1, tp.State);
+
+				// The host takes away the preferred state's button and that of a period's state.
+				TimePeriodControl high = Ui.Put(plan, 0, "18:00", "19:00", 3);
+				Ui.Click(states[3]);
+				s.NoOfStates = 2;
+				states = Ui.Get<StateCheckBoxControl[]>(s, "IStates");
+				Ui.Click(plan);
+				Assert.True(states[1].Checked);
+				Ui.Select(high);
+				Assert.True(high.Selected);
+				Assert.False(states[0].Checked || states[1].Checked);
 			}
 		}
 
@@ -355,6 +384,8 @@ namespace TimeChannelViewer.Tests
 				Assert.True(Ui.Key(p[7], Keys.Up));
 				Ui.Pump(50);
 				Assert.Equal("6", selected());
+				using (DayTypeControl alone = new DayTypeControl(4))
+					Assert.True(Ui.Key(alone, Keys.Down));
 
 				// A period of a grouped plan selects its twins in the group.
 				TimePeriodControl mon = p[0].TimePeriods[0];
@@ -516,7 +547,9 @@ namespace TimeChannelViewer.Tests
 				v.NoOfSchedules = 4;
 				Assert.Equal(4, Ui.Get<TabControl>(v, "TabControl").TabCount);
 				Assert.Same(kept, v.TimeSchedules[1]);
-				Assert.NotNull(v.TimeSchedules[3]);
+				Assert.Equal("Sta&ndardschema", kept.Title);
+				Assert.Equal(4, v.TimeSchedules[3].NoOfStates);
+				Assert.Equal(Common.GridStepType.Hour, v.TimeSchedules[3].DayTypes[0].GridStepSize);
 			}
 		}
 	}

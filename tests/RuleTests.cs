@@ -251,6 +251,14 @@ namespace TimeChannelViewer.Tests
 			Assert.Equal(2, box.SelectedIndex);
 			v.ShowManualModes = 1;
 			Assert.Single(box.Items);
+
+			// The automatic and third-mode items only.
+			v.ShowManualModes = 5;
+			v.Mode = 2;
+			Assert.Equal(2, box.SelectedIndex);
+			box.SelectedIndex = 1;
+			Assert.Equal(2, v.Mode);
+			Assert.Equal(0, v.State);
 		}
 
 		[Fact]
@@ -263,9 +271,9 @@ namespace TimeChannelViewer.Tests
 
 			Assert.Equal(Color.FromArgb(0, 204, 0), Common.GetBrightColor(Color.FromArgb(0, 128, 0)));
 			Assert.Equal(Color.FromArgb(255, 255, 255), Common.GetBrightColor(Color.FromArgb(255, 128, 128)));
-			Assert.Equal(Color.FromArgb(255, 255, 255), Common.GetBrightColor(Color.FromArgb(100, 100, 100)));
+			Assert.Equal(Color.FromArgb(160, 160, 160), Common.GetBrightColor(Color.FromArgb(100, 100, 100)));
 			Assert.Equal(Color.FromArgb(0, 0, 0), Common.GetBrightColor(Color.Black));
-			Assert.Equal(Color.FromArgb(255, 255, 255), Common.HSLtoRGB(0.5, 0, 0.5));
+			Assert.Equal(Color.FromArgb(127, 127, 127), Common.HSLtoRGB(0.5, 0, 0.5));
 			Assert.Equal(Color.FromArgb(255, 0, 0), Common.HSLtoRGB(0, 1, 0.5));
 		}
 	}
