@@ -228,16 +228,16 @@ namespace TimeChannelViewer
             // select and then still pass the key on.
             switch (keyData)
             {
-                case Keys.Space | Keys.Shift | Keys.Back:
+                case Keys.Down | Keys.Shift:
                     SelectNext?.Invoke(this, new EventArgs());
                     break;
-                case Keys.Space | Keys.Shift | Keys.Up:
+                case Keys.Up | Keys.Shift:
                     SelectPrevious?.Invoke(this, new EventArgs());
                     break;
-                case Keys.Space | Keys.Control | Keys.Back:
+                case Keys.Down | Keys.Control:
                     SelectNext?.Invoke(this, new EventArgs());
                     return base.ProcessCmdKey(ref msg, keyData);
-                case Keys.Space | Keys.Control | Keys.Up:
+                case Keys.Up | Keys.Control:
                     SelectPrevious?.Invoke(this, new EventArgs());
                     return base.ProcessCmdKey(ref msg, keyData);
                 case Keys.Down:

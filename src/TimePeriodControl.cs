@@ -242,19 +242,19 @@ namespace TimeChannelViewer
 					switch (keyData)
 					{
 						case Keys.Up:
-						case Keys.RButton | Keys.MButton | Keys.Space | Keys.Shift:
-						case Keys.RButton | Keys.MButton | Keys.Space | Keys.Control:
+						case Keys.Up | Keys.Shift:
+						case Keys.Up | Keys.Control:
 							break;
-						case Keys.LButton | Keys.MButton | Keys.Space | Keys.Shift:
+						case Keys.Left | Keys.Shift:
 							OnTimeChangeKeyboard(new TimeChangeKeyboardEventArgs(keyData));
 							return true;
-						case Keys.LButton | Keys.RButton | Keys.MButton | Keys.Space | Keys.Shift:
+						case Keys.Right | Keys.Shift:
 							OnTimeChangeKeyboard(new TimeChangeKeyboardEventArgs(keyData));
 							return true;
-						case Keys.LButton | Keys.MButton | Keys.Space | Keys.Control:
+						case Keys.Left | Keys.Control:
 							OnTimeChangeKeyboard(new TimeChangeKeyboardEventArgs(keyData));
 							return true;
-						case Keys.LButton | Keys.RButton | Keys.MButton | Keys.Space | Keys.Control:
+						case Keys.Right | Keys.Control:
 							OnTimeChangeKeyboard(new TimeChangeKeyboardEventArgs(keyData));
 							return true;
 						case Keys.Left:
