@@ -151,7 +151,7 @@ namespace TimeChannelViewer
                      117, RulerHeight - 3, drawFormat);
 
                     // Heading right from title
-                    float X = 120 + e.Graphics.MeasureString(IHeading.Text, this.Font).Width + 2; 
+                    float X = GridStartPos + e.Graphics.MeasureString(IHeading.Text, this.Font).Width + 2; 
                     e.Graphics.DrawLine(p, X, HeadingTopPadSize, GridEndPos, HeadingTopPadSize);
                 }
             }
@@ -837,7 +837,7 @@ namespace TimeChannelViewer
                     }
                 }
             }
-            Rectangle r = new Rectangle(121, IRuler.Bottom + 1, GridHalfHourWidth * 48 - 2, TimePeriodHeight - 2);
+            Rectangle r = new Rectangle(GridStartPos + 1, IRuler.Bottom + 1, GridHalfHourWidth * 48 - 2, TimePeriodHeight - 2);
             if(!TestMode)
             {
                 ITitle.Refresh();
@@ -1220,7 +1220,7 @@ namespace TimeChannelViewer
             int min = 60 * (delta - GridHourWidth * hour) / GridHourWidth;
             // GridHourWidth is compared here because it equals 24, the number of hours in the day,
             // not because it is a width.
-            if (hour == GridHourWidth && min == 0) return ("24:00");
+            if (hour == GridHourWidth && min == 0) return (Common.EndOfDay);
             return (String.Format("{0:00}:{1:00}", hour, min));
         }
 

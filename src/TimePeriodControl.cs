@@ -284,9 +284,9 @@ namespace TimeChannelViewer
 
 			// 24 px per hour after a 120 px offset. For example, a start of 06:30 gives 120 + 144
 			// + 12 = 276.
-			x = 120 + (StartTime.Hour * 24) + (int)((StartTime.Minute / 60f) * 24f);
+			x = DayTypeControl.GridStartPos + (StartTime.Hour * DayTypeControl.GridHourWidth) + (int)((StartTime.Minute / 60f) * DayTypeControl.GridHourWidth);
 			// For 06:30 to 08:00, the width is 2*24 plus (int)(-30/60*24) = 48 - 12 = 36.
-			width = ((EndTime.Hour - StartTime.Hour) * 24) + (int)(((EndTime.Minute - StartTime.Minute) / 60f) * 24f);
+			width = ((EndTime.Hour - StartTime.Hour) * DayTypeControl.GridHourWidth) + (int)(((EndTime.Minute - StartTime.Minute) / 60f) * DayTypeControl.GridHourWidth);
 
 			SetBounds(x, this.Top, width, this.Height);
 		}
@@ -307,7 +307,7 @@ namespace TimeChannelViewer
 				{
 					TimePeriodTime TestTime = new TimePeriodTime(value);
 					TestTime.AddMinutes(0);
-					if (value == "..." || value == "")
+					if (value == Common.ConflictingPeriodText || value == "")
 					{
 						return;
 					}
@@ -337,7 +337,7 @@ namespace TimeChannelViewer
 				{
 					TimePeriodTime TestTime = new TimePeriodTime(value);
 					TestTime.AddMinutes(0);
-					if (value == "..." || value == "")
+					if (value == Common.ConflictingPeriodText || value == "")
 					{
 						return;
 					}

@@ -17,7 +17,7 @@ namespace TimeChannelViewer
 		/// </summary>
 		public TimePeriodTime(string Time)
 		{
-			if (Time == "24:00")
+			if (Time == Common.EndOfDay)
 			{
 				Hour = 24;
 				Minute = 0;

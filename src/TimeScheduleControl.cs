@@ -123,7 +123,7 @@ namespace TimeChannelViewer {
                 ITimeLabels[i].AutoSize = true;
                 // Each hour is 24 pixels wide, starting 135 pixels in. The 7-pixel shift centres
                 // the label on its hour mark: hour 1 sits at 135+24-7 = 152.
-                ITimeLabels[i].Left = 135 + i * 24 - 7;
+                ITimeLabels[i].Left = 135 + i * DayTypeControl.GridHourWidth - 7;
                 ITimeLabels[i].Top = 20;
                 Controls.Add(ITimeLabels[i]);
             }
@@ -567,7 +567,7 @@ namespace TimeChannelViewer {
             // Enter (character 13) applies the typed times only if the host does not cancel
             // ScheduleChange. Focus then moves to the first period of the first plan that can take
             // it.
-            if ((int)e.KeyChar == 13) {
+            if (e.KeyChar == (char)Keys.Enter) {
                 TimeScheduleChangeEventArgs ev = new TimeScheduleChangeEventArgs();
                 OnScheduleChange(ev);
                 if (!ev.Cancel) {
@@ -578,7 +578,7 @@ namespace TimeChannelViewer {
                     e.Handled = true;
                     return;
                 }
-            } else if ((int)e.KeyChar == 27) {
+            } else if (e.KeyChar == (char)Keys.Escape) {
                 UpdatePeriod();
                 return;
             }
@@ -1580,26 +1580,26 @@ namespace TimeChannelViewer {
                     start = tpc.Start;
                 } else {
                     if (start != tpc.Start) {
-                        start = "...";
+                        start = Common.ConflictingPeriodText;
                     }
                 }
                 if (end == null) {
                     end = tpc.End;
                 } else {
                     if (end != tpc.End) {
-                        end = "...";
+                        end = Common.ConflictingPeriodText;
                     }
                 }
             }
 
-            if (start == "...") {
+            if (start == Common.ConflictingPeriodText) {
                 IStart.Text = start;
             } else {
                 // The stored time is shown in the current culture's short time format.
                 IStart.Text = new TimePeriodTime(start).ToString("t", DateTimeFormatInfo.CurrentInfo);
             }
 
-            if (end == "...") {
+            if (end == Common.ConflictingPeriodText) {
                 IEnd.Text = end;
             } else {
                 IEnd.Text = new TimePeriodTime(end).ToString("t", DateTimeFormatInfo.CurrentInfo);
