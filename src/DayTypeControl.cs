@@ -521,7 +521,7 @@ namespace TimeChannelViewer
                             // Snaps the start to the half-hour cell under the pointer. Example:
                             // e.X 150 gives (30/12)*12 = 24, so Left is 144, before the grid-step
                             // alignment.
-                            ITimePeriods[x].Left = GridDeltaAlign(((int)((e.X - GridStartPos)/GridHalfHourWidth))*GridHalfHourWidth, ITimePeriods[x]) + GridStartPos;
+                            ITimePeriods[x].Left = GridDeltaAlign(((e.X - GridStartPos)/GridHalfHourWidth)*GridHalfHourWidth, ITimePeriods[x]) + GridStartPos;
                             // SetCommonProperties leaves the period one half-hour wide in Stop
                             // mode, so the continued drag stretches its end.
                             SetCommonProperties(ITimePeriods[x]);
@@ -1156,7 +1156,7 @@ namespace TimeChannelViewer
             TPB.TimeChangeMode = Common.TimeChangeType.Stop;
         }
 
-        // Aligns a DeltaX in a grid to match the ruler steps set in IGridStepsize
+        // Aligns a DeltaX in a grid to match the ruler steps set in IGridStepSize
         private int GridDeltaAlign(int DeltaX, TimePeriodControl TPB)
         {
             // Also snaps the period's own Left down to the step grid as a side effect, so that
@@ -1166,12 +1166,12 @@ namespace TimeChannelViewer
                 int TPBLeft = TPB.Left - GridStartPos;
                 if (TPBLeft % (int) IGridStepSize > 0)
                 {
-                    TPB.Left = ((int) TPBLeft / (int) IGridStepSize)*(int) IGridStepSize + GridStartPos;
+                    TPB.Left = (TPBLeft / (int) IGridStepSize)*(int) IGridStepSize + GridStartPos;
                 }
             }
             // Integer division truncates toward zero, so drags in either direction round toward no
             // movement. With a step of 5, a DeltaX of 7 gives 5 and a DeltaX of -7 gives -5.
-            return ((int) DeltaX / (int) IGridStepSize) * (int) IGridStepSize;
+            return (DeltaX / (int) IGridStepSize) * (int) IGridStepSize;
         }
 
         // Sorts start and end of the timeperiods

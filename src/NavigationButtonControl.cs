@@ -19,11 +19,7 @@ namespace TimeChannelViewer
 		{
 
 			Rectangle ClientRect;
-			Rectangle tmpRect;
 			ClientRect = ClientRectangle;
-			tmpRect = ClientRect;
-			tmpRect.Location = new Point(5, (ClientRect.Height - (int)(ClientRect.Height * 0.6)) / 2);
-			tmpRect.Size = new Size((int)(ClientRect.Height * 0.6), (int)(ClientRect.Height * 0.6));
 
 			Point[] FirstPoint = {
 				new Point(ClientRect.X, ClientRect.Y),
@@ -59,7 +55,7 @@ namespace TimeChannelViewer
 				using (Pen p = new Pen(SystemColors.ActiveBorder)) e.Graphics.DrawLines(p, SecondPoint);
 			}
 
-			if (!(IIcon == null))
+			if (IIcon != null)
 			{
 				// The icon is centred using the control size, e.g. a 16 px icon in a 40 px button
 				// is drawn at x = 12.

@@ -140,7 +140,7 @@ namespace TimeChannelViewer
 			for (int i=0;i<this.TabCount;i++)
 			{
 				Rectangle tabRect = this.GetTabRect(i);
-				RectangleF tabTextArea = (RectangleF)this.GetTabRect(i);
+				RectangleF tabTextArea = this.GetTabRect(i);
 				Point[] pts = new Point[5];
 				pts[0] = new Point(tabRect.Left, tabRect.Bottom);
 				pts[1] = new Point(tabRect.Left, tabRect.Top );

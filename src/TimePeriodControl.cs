@@ -147,7 +147,7 @@ namespace TimeChannelViewer
 		{
 
 			Rectangle ClientRect = ClientRectangle;
-			object BackBrush;
+			Brush BackBrush;
 			Color FrameStyle = IEnabled ? IFrameColor : IFrameDisabledColor;
 
 
@@ -167,20 +167,8 @@ namespace TimeChannelViewer
 				}
 			}
 
-			// Picks the fill call by the brush's runtime type.
-			if ((BackBrush.GetType() == typeof(SolidBrush)))
-			{
-				e.Graphics.FillRectangle((SolidBrush)BackBrush, ClientRect);
-			}
-			else if ((BackBrush.GetType() == typeof(HatchBrush)))
-			{
-				e.Graphics.FillRectangle((HatchBrush)BackBrush, ClientRect);
-			}
-			else if ((BackBrush.GetType() == typeof(LinearGradientBrush)))
-			{
-				e.Graphics.FillRectangle((LinearGradientBrush)BackBrush, ClientRect);
-			}
-			((Brush)BackBrush).Dispose();
+			e.Graphics.FillRectangle(BackBrush, ClientRect);
+			BackBrush.Dispose();
 
 			Point[] LeftBorder = {
 				new Point(0, 0),

@@ -317,9 +317,7 @@ namespace TimeChannelViewer {
         /// <param name="keyData"></param>
         /// <returns></returns>
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData) {
-            Keys k = keyData;
-
-            switch (k) {
+            switch (keyData) {
                 // Page Down and Page Up page through plans from anywhere in the control, before
                 // child controls see the keys.
                 case Keys.Next:
