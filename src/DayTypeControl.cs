@@ -551,7 +551,7 @@ namespace TimeChannelViewer
                     // The pointer is translated into coordinates relative to the new period,
                     // because Stop mode treats e.X as the new width.
                     TimeChangeMouseEventArgs TcmEarg = new TimeChangeMouseEventArgs(new MouseEventArgs(MouseButtons.None, 0, e.X - TimePeriod_NewRef.Left, e.Y, 0), TimePeriod_NewRef.TimeChangeMode);
-                    TimeChangeHandlerHandler(TimePeriod_NewRef, TimePeriod_NewRef, ref TcmEarg, false); // No arguments are changed
+                    TimeChangeHandler(TimePeriod_NewRef, TimePeriod_NewRef, ref TcmEarg, false); // No arguments are changed
                     if (source_dtc == this)
                     {
                         Common.ShowToolTip(TimePeriod_NewRef, IToolTip);
@@ -564,7 +564,7 @@ namespace TimeChannelViewer
 
         // Moves the selected upper - direction coded into most significant bit
         // left-right direction is coded into next bit
-        private bool TimeChangeHandlerHandler(TimePeriodControl SourceTimePeriodControl, TimePeriodControl TimePeriodControl, ref TimeChangeMouseEventArgs e, bool TestMode)
+        private bool TimeChangeHandler(TimePeriodControl SourceTimePeriodControl, TimePeriodControl TimePeriodControl, ref TimeChangeMouseEventArgs e, bool TestMode)
         {
             // Start and Stop compute delta from the pointer relative to the period. Move uses the
             // distance from the original press point inside the period.
@@ -831,7 +831,7 @@ namespace TimeChannelViewer
                     ITP[x].TimeChangeMode = e.TimeChangeMode;
                     // The first period that cannot move stops the loop. Periods already handled
                     // keep their new times unless TestMode is set.
-                    if (!TimeChangeHandlerHandler(TPB, ITP[x], ref e, TestMode))
+                    if (!TimeChangeHandler(TPB, ITP[x], ref e, TestMode))
                     {
                         return false;
                     }
@@ -1107,15 +1107,15 @@ namespace TimeChannelViewer
 
         public ArrayList GetSelected()
         {
-            ArrayList IS = new ArrayList();
+            ArrayList SelectedPeriods = new ArrayList();
             for(int x=0; x <= ITimePeriods.GetUpperBound(0); x++)
             {
                 if(ITimePeriods[x].Selected)
                 {
-                    IS.Add(ITimePeriods[x]);
+                    SelectedPeriods.Add(ITimePeriods[x]);
                 }
             }
-            return IS;
+            return SelectedPeriods;
         }
 
         // Resets the state of all TimePeriods
@@ -1269,15 +1269,15 @@ namespace TimeChannelViewer
             // it is enumerated.
             foreach (Control C in Controls)
             {
-                bool Remove1 = false;
+                bool Keep = false;
                 for (int x = 0; x <= ITimePeriods.GetUpperBound(0); x++)
                 {
                     if (ITimePeriods[x] == C || ITitle == C || IRuler == C)
                     {
-                        Remove1 = true;
+                        Keep = true;
                     }
                 }
-                if (!Remove1)
+                if (!Keep)
                 {
                     Remove.Add(C);
                 }

@@ -33,13 +33,13 @@ namespace TimeChannelViewer
 		{
 
 			Rectangle ClientRect;
-			Rectangle tmpRect;
+			Rectangle SwatchRect;
 			ClientRect = ClientRectangle;
-			tmpRect = ClientRect;
+			SwatchRect = ClientRect;
 			// Same swatch geometry as the legend box: a square 60% of the height, 5 px from the
 			// left.
-			tmpRect.Location = new Point(5, (ClientRect.Height - (int)(ClientRect.Height * 0.6)) / 2);
-			tmpRect.Size = new Size((int)(ClientRect.Height * 0.6), (int)(ClientRect.Height * 0.6));
+			SwatchRect.Location = new Point(5, (ClientRect.Height - (int)(ClientRect.Height * 0.6)) / 2);
+			SwatchRect.Size = new Size((int)(ClientRect.Height * 0.6), (int)(ClientRect.Height * 0.6));
 
 			Point[] FirstPoint = {
 				new Point(ClientRect.X, ClientRect.Y),
@@ -91,14 +91,14 @@ namespace TimeChannelViewer
 				ClientRect.Inflate(-2, -2);
 				ControlPaint.DrawFocusRectangle(e.Graphics, ClientRect);
 			}
-			using (SolidBrush b = new SolidBrush(this.BackColor)) e.Graphics.FillRectangle(b, tmpRect);
+			using (SolidBrush b = new SolidBrush(this.BackColor)) e.Graphics.FillRectangle(b, SwatchRect);
 
 			using (StringFormat sf = new StringFormat(StringFormatFlags.LineLimit))
 			using (SolidBrush b = new SolidBrush(this.ForeColor))
 			{
 				sf.HotkeyPrefix = System.Drawing.Text.HotkeyPrefix.Show;
 				// HotkeyPrefix.Show underlines the character after an ampersand in Text.
-				e.Graphics.DrawString(this.Text, this.Font, b, tmpRect.X + tmpRect.Width + 2, 5, sf);
+				e.Graphics.DrawString(this.Text, this.Font, b, SwatchRect.X + SwatchRect.Width + 2, 5, sf);
 			}
 
 		}

@@ -132,9 +132,9 @@ namespace TimeChannelViewer
 			using (SolidBrush fill = new SolidBrush(IBackColor)) e.Graphics.FillRectangle(fill, tabsRect);
 			e.Graphics.DrawRectangle(pen, tabsRect);
 			pen.Dispose();
-			Rectangle theRect = new Rectangle(tabsRect.Left, pagesRect.Top, tabsRect.Width, pagesRect.Height);
+			Rectangle clipRect = new Rectangle(tabsRect.Left, pagesRect.Top, tabsRect.Width, pagesRect.Height);
 			// Clipping to the full control height lets the tab headers draw above the page frame.
-			e.Graphics.SetClip(theRect);
+			e.Graphics.SetClip(clipRect);
 
 			//Draw section
 			for (int i=0;i<this.TabCount;i++)
@@ -176,8 +176,8 @@ namespace TimeChannelViewer
 					// borderWidth is reused here as the text indent: the image width plus 7 pixels
 					// of left margin.
 					borderWidth = ImageList.Images[this.TabPages[i].ImageIndex].Width + 7;
-					RectangleF tabTextArea2 = new RectangleF(tabTextArea.X + borderWidth, tabTextArea.Y, tabTextArea.Width - borderWidth, tabTextArea.Height);
-					e.Graphics.DrawString(this.TabPages[i].Text, this.TabPages[i].Font, b, tabTextArea2, sf);
+					RectangleF tabTextAreaAfterIcon = new RectangleF(tabTextArea.X + borderWidth, tabTextArea.Y, tabTextArea.Width - borderWidth, tabTextArea.Height);
+					e.Graphics.DrawString(this.TabPages[i].Text, this.TabPages[i].Font, b, tabTextAreaAfterIcon, sf);
 				}
 				else 
 				{

@@ -21,7 +21,7 @@ namespace TimeChannelViewer
 		/// Date-only value of today; UpdateSpecialDays moves it by whole months when browsing.
 		/// </summary>
 		DateTime IDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
-		System.Windows.Forms.Timer ISillyTimer = new Timer();
+		System.Windows.Forms.Timer IShowTimer = new Timer();
 
 		/// <summary>
 		/// The control stays hidden until the first one-second tick, so the form appears before the
@@ -31,18 +31,18 @@ namespace TimeChannelViewer
 		{
 			InitializeComponent();
 			timeChannelViewerControl1.Visible=false;
-			ISillyTimer.Interval=1000;
-			ISillyTimer.Tick+=new EventHandler(SillyBit);
-			ISillyTimer.Start();
+			IShowTimer.Interval=1000;
+			IShowTimer.Tick+=new EventHandler(ShowViewer);
+			IShowTimer.Start();
 		}
 
 		/// <summary>
 		/// Runs once: the timer stops itself on the first tick after showing the control.
 		/// </summary>
-		private void SillyBit(object sender, System.EventArgs e)
+		private void ShowViewer(object sender, System.EventArgs e)
 		{
 			timeChannelViewerControl1.Visible=true;
-			ISillyTimer.Stop();
+			IShowTimer.Stop();
 		}
 
 		protected override void Dispose( bool disposing )
@@ -173,7 +173,7 @@ namespace TimeChannelViewer
 			UpdateSpecialDays(1);
 		}
 
-		private void Calendar_ClickHandler2(object sender, System.EventArgs e)
+		private void Calendar_ClickHandler(object sender, System.EventArgs e)
 		{
 			cvd.Show();
 		}
@@ -326,7 +326,7 @@ namespace TimeChannelViewer
 			timeChannelViewerControl1.TimeSchedules[0].DayPlanTitleAlignment=StringAlignment.Near;
 			timeChannelViewerControl1.TimeSchedules[0].NavigatePreviousClick+=new EventHandler(Previous_ClickHandler);
 			timeChannelViewerControl1.TimeSchedules[0].NavigateNextClick+=new EventHandler(Next_ClickHandler);
-			timeChannelViewerControl1.TimeSchedules[0].CalendarClick+=new EventHandler(Calendar_ClickHandler2);
+			timeChannelViewerControl1.TimeSchedules[0].CalendarClick+=new EventHandler(Calendar_ClickHandler);
 			// The icon file is loaded by relative path from the working directory; if it cannot be
 			// loaded the tab just has no icon and the message goes to the debug output.
 			try
@@ -386,7 +386,7 @@ namespace TimeChannelViewer
 			timeChannelViewerControl1.TimeSchedules[1].DayTypes[3].AllowDisable=true;
 			timeChannelViewerControl1.TimeSchedules[1].DayTypes[4].AllowDisable=true;
 
-			timeChannelViewerControl1.TimeSchedules[1].CalendarClick+=new EventHandler(Calendar_ClickHandler2);
+			timeChannelViewerControl1.TimeSchedules[1].CalendarClick+=new EventHandler(Calendar_ClickHandler);
 			try
 			{
 				timeChannelViewerControl1.TimeSchedules[1].Icon=new Icon("TabStandardSchedule.ico");

@@ -8,10 +8,10 @@ namespace TimeChannelViewer {
 
 		public TimePeriodControl this[int index] {
 			get{
-				TimePeriodControl tmp = null;
+				TimePeriodControl item = null;
 				// An index outside the array bounds returns null instead of throwing.
-				if (index>=ObjRef.GetLowerBound(0) && index<=ObjRef.GetUpperBound(0)) tmp = ObjRef[index];
-				return tmp;
+				if (index>=ObjRef.GetLowerBound(0) && index<=ObjRef.GetUpperBound(0)) item = ObjRef[index];
+				return item;
 			}
 		}
 	}

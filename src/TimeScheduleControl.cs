@@ -170,13 +170,13 @@ namespace TimeChannelViewer {
             IStart.Left = IPeriod.Right + 5;
             IStart.Width = 60;
             IStart.TextAlign = HorizontalAlignment.Center;
-            IStart.KeyPress += new KeyPressEventHandler(Command_SetTime_KeyDownHandler);
+            IStart.KeyPress += new KeyPressEventHandler(Command_SetTime_KeyPressHandler);
             Panel_Controls.Controls.Add(IStart);
             IEnd.Top = IMargin;
             IEnd.Left = IStart.Right + 5;
             IEnd.Width = 60;
             IEnd.TextAlign = HorizontalAlignment.Center;
-            IEnd.KeyPress += new KeyPressEventHandler(Command_SetTime_KeyDownHandler);
+            IEnd.KeyPress += new KeyPressEventHandler(Command_SetTime_KeyPressHandler);
             Panel_Controls.Controls.Add(IEnd);
 
             IDivider.Top = IStart.Bottom + IMargin;
@@ -557,11 +557,11 @@ namespace TimeChannelViewer {
         }
 
         /// <summary>
-        /// Command_SetTime_KeyDownHandler
+        /// Command_SetTime_KeyPressHandler
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Command_SetTime_KeyDownHandler(object sender, KeyPressEventArgs e) {
+        private void Command_SetTime_KeyPressHandler(object sender, KeyPressEventArgs e) {
             // Enter (character 13) applies the typed times only if the host does not cancel
             // ScheduleChange. Focus then moves to the first period of the first plan that can take
             // it.
@@ -740,7 +740,7 @@ namespace TimeChannelViewer {
         /// <param name="e"></param>
         private void DayType_TimePeriod_ClickHandler(object sender, DayTypeTimePeriodClickEventArgs e) {
             DayTypeControl dtc = (DayTypeControl)sender;
-            DayTypeControl tmpDtc = (DayTypeControl)sender;
+            DayTypeControl AnchorDtc = (DayTypeControl)sender;
             TimePeriodControl tpc = e.TimePeriodControl;
             // Every clicked period clears the day-plan selection first, so that day plans and time
             // periods are never selected together.
@@ -786,17 +786,17 @@ namespace TimeChannelViewer {
                         // the anchor. If none has one, the loop ends on the last plan, which then
                         // becomes the anchor.
                         for (int i = 0; i <= IDayTypes.GetUpperBound(0); i++) {
-                            tmpDtc = IDayTypes[i];
-                            if (tmpDtc.HasSelected()) break;
+                            AnchorDtc = IDayTypes[i];
+                            if (AnchorDtc.HasSelected()) break;
                         }
                         // The range runs from the anchor to the clicked plan in either direction,
                         // both ends included.
-                        if (Array.IndexOf(IDayTypes, tmpDtc) > Array.IndexOf(IDayTypes, dtc)) {
-                            for (int i = Array.IndexOf(IDayTypes, tmpDtc); i >= Array.IndexOf(IDayTypes, dtc); i--) {
+                        if (Array.IndexOf(IDayTypes, AnchorDtc) > Array.IndexOf(IDayTypes, dtc)) {
+                            for (int i = Array.IndexOf(IDayTypes, AnchorDtc); i >= Array.IndexOf(IDayTypes, dtc); i--) {
                                 IDayTypes[i].SelectTimePeriods(tpc, true);
                             }
                         } else {
-                            for (int i = Array.IndexOf(IDayTypes, tmpDtc); i <= Array.IndexOf(IDayTypes, dtc); i++) {
+                            for (int i = Array.IndexOf(IDayTypes, AnchorDtc); i <= Array.IndexOf(IDayTypes, dtc); i++) {
                                 IDayTypes[i].SelectTimePeriods(tpc, true);
                             }
                         }
@@ -1220,11 +1220,11 @@ namespace TimeChannelViewer {
             }
 
             // Create new array
-            Type ot = IDayTypes.GetType();
+            Type ArrayType = IDayTypes.GetType();
 
             // A new array of NoOfDayPlans entries is made. Existing plans are kept by index up to
             // the smaller length, and extra slots stay null until they are filled below.
-            NewIDayTypes = (DayTypeControl[])Activator.CreateInstance(ot, this.INoOfDayTypes);
+            NewIDayTypes = (DayTypeControl[])Activator.CreateInstance(ArrayType, this.INoOfDayTypes);
 
             // Copy pointers
             Array.Copy(IDayTypes, NewIDayTypes, Math.Min(IDayTypes.Length, NewIDayTypes.Length));
