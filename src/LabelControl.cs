@@ -52,7 +52,7 @@ namespace TimeChannelViewer {
 			using (SolidBrush b = new SolidBrush(ForeColor)) e.Graphics.DrawString(S,Font,b,x,5,StringFormat);
 			StringFormat.Dispose();
 
-			// ѕоказываем активность контрола
+			// Показываем активность контрола
 			if (Focused) {
 				ControlPaint.DrawFocusRectangle(e.Graphics,rect,Color.White,Color.Black);
 			}
