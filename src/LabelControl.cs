@@ -9,7 +9,7 @@ namespace TimeChannelViewer {
 	public class LabelControl: Label {
 		private ToolTip IToolTip = new ToolTip();
 		private StringAlignment IAlignment = StringAlignment.Far;
-		public bool Focused = false;
+		public new bool Focused = false;
 
 		public LabelControl(): base() {
 			// Double buffering with all painting in WM_PAINT avoids flicker on repaint.

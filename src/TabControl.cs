@@ -89,7 +89,7 @@ namespace TimeChannelViewer
 		/// This hides the base BackColor rather than overriding it. Until it is set, the color is
 		/// copied from the parent on first paint.
 		/// </summary>
-		public Color BackColor 
+		public new Color BackColor 
 		{
 			get { return this.IBackColor;}
 			set

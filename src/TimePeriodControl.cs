@@ -437,7 +437,7 @@ namespace TimeChannelViewer
 		/// <summary>
 		/// Hides Control.Enabled; this flag only affects painting and the cursor, not input.
 		/// </summary>
-		public bool Enabled
+		public new bool Enabled
 		{
 
 			get
