@@ -19,7 +19,7 @@ namespace TimeChannelViewer {
         private string[] Defaults_StateTitle = new string[4];
         private readonly Color[] Defaults_StateColor = new Color[] { Color.White, Color.FromArgb(128, 192, 128), Color.FromArgb(128, 128, 255), Color.FromArgb(255, 128, 128) };
 
-        private Control Panel_DayTypes;
+        private Panel Panel_DayTypes;
         private PanelControl Panel_Controls = new PanelControl();
         private GroupBoxControl IDivider;
         private GroupBoxControl GroupBox_DayTypePanel;
@@ -138,7 +138,7 @@ namespace TimeChannelViewer {
             Panel_DayTypes.Width = 734;
             Panel_DayTypes.Left = 1;
             Panel_DayTypes.Top = 1;
-            ((System.Windows.Forms.Panel)Panel_DayTypes).AutoScroll = true;
+            Panel_DayTypes.AutoScroll = true;
             // The AutoScroll panel sits 1 pixel inside the group box, so the group box frame stays
             // visible around it.
             GroupBox_DayTypePanel.Controls.Add(Panel_DayTypes);
@@ -1252,7 +1252,7 @@ namespace TimeChannelViewer {
                 c.Dispose();
             }
 
-            ((Panel)Panel_DayTypes).AutoScrollPosition = new Point(0, 0);
+            Panel_DayTypes.AutoScrollPosition = new Point(0, 0);
             {
                 for (int i = 0; i <= IDayTypes.GetUpperBound(0); i++) {
                     if (i > 0) {
